@@ -83,11 +83,12 @@ public class NodeManager : MonoBehaviour {
 		yield return new WaitForSeconds (float_FrogTime);
 		// set tag back to node from frog
 		gameObject.tag = "Node";
-		// A tap being destroyed takes back its win count; int_BuildSelected is left unchanged, so
-		// a later build here decrements again.
+		// A tap being destroyed takes back its win count; the tile goes back to build id 0, so a
+		// later build here takes none off again.
 		if (int_BuildSelected == 4) {
 			gameManager.win_con--;
 		}
+		int_BuildSelected = 0;
 		// set texture as a grass node again
 		GetComponent<UITexture>().mainTexture = texture_Build[0];
 		// set the collider to able to build something new again

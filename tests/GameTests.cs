@@ -259,6 +259,17 @@ public class GameTests
 	}
 
 	[Fact]
+	public void FrogActive_AnEatenTapTakesOneWinOffNotTwo()
+	{
+		Load();
+		Put(4, 0, 0);
+		Tile(0, 0).Frog_Spawn();
+		Engine.Run(10);
+		Put(5, 0, 0);
+		Assert.Equal(0, gameManager.win_con);
+	}
+
+	[Fact]
 	public void Viewport_FollowsItsCornersAndIsOffWhileTopLeftIsInactive()
 	{
 		Load();

@@ -6,6 +6,7 @@ using UnityEngine;
 public static class Program
 {
 	public static readonly Action[] Scenes = { Splash, Grid, () => { } };
+	static readonly string[] Menus = { "Power", "Building", "Pipe" };
 	const string Help = "Commands: wait S | look | menu NAME | pick NAME N | build W H | swat W H";
 
 	static void Main()
@@ -65,13 +66,12 @@ public static class Program
 		gameManager.label_Timer = new GameObject("Timer");
 		gameManager.label_Timer.AddComponent<UILabel>();
 
-		string[] menus = { "Power", "Building", "Pipe" };
 		Texture[][] offers = { nodeManager.texture_Build[1..2], nodeManager.texture_Build[2..5], nodeManager.texture_Build[5..] };
-		for (int k = 0; k < menus.Length; k++)
+		for (int k = 0; k < Menus.Length; k++)
 		{
-			Button_Expand menu = Widget(menus[k], manager, menus[k]).AddComponent<Button_Expand>();
+			Button_Expand menu = Widget(Menus[k], manager, Menus[k]).AddComponent<Button_Expand>();
 			menu.node = node;
-			menu.build_Tag = menus[k];
+			menu.build_Tag = Menus[k];
 			menu.texture_ButtonList = offers[k];
 			menu.button = button;
 		}
@@ -134,7 +134,7 @@ public static class Program
 		GameManager gameManager = Find("GameManager")?.GetComponent<GameManager>();
 		if (gameManager == null) return;
 		Console.WriteLine(gameManager.label_Money.GetComponent<UILabel>().text + "   next in " + gameManager.label_Timer.GetComponent<UILabel>().text);
-		foreach (string name in new[] { "Power", "Building", "Pipe" })
+		foreach (string name in Menus)
 		{
 			string shown = "";
 			foreach (GameObject button in Find(name).GetComponent<Button_Expand>().ButtonList)

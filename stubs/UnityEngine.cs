@@ -111,7 +111,6 @@ namespace UnityEngine
 		static GameObject Copy(GameObject original, Dictionary<object, object> copies)
 		{
 			GameObject copy = new GameObject(original.name) { tag = original.tag, activeSelf = original.activeSelf };
-			copy.transform.localPosition = original.transform.localPosition;
 			copies[original] = copy;
 			copies[original.transform] = copy.transform;
 			foreach (Component c in original.components)

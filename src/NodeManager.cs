@@ -362,10 +362,12 @@ public class NodeManager : MonoBehaviour {
 		bool powerCheck = false;
 		
 		if (gameManager.list_PowerCheck.Count > 0) {
-			// Pops the head, which should be this tile; the first call removes whatever is at the
-			// head.
+			// Pops the head, which is this tile; a pass empties the queue, so a build's first call
+			// finds it empty.
 			gameManager.list_PowerCheck.Remove (gameManager.list_PowerCheck[0]);
 		}
+		// What this tile queues below counts only if it ends up powered.
+		int queued = gameManager.list_PowerCheck.Count;
 		
 		// Grass tiles are skipped entirely and end the chain here.
 		if (gameManager.array_Node[idW, idH].gameObject.tag != "Node") {
@@ -459,9 +461,12 @@ public class NodeManager : MonoBehaviour {
 				gameManager.array_Node[idW, idH].GetComponent<NodeManager>().texture_NotPowered.SetActive(false);
 			}
 			
-			// The chain continues only from powered tiles, so an unpowered tile ends propagation
-			// even if others are queued.
-			if (gameManager.array_Node[idW, idH].GetComponent<NodeManager>().bool_Powered && gameManager.list_PowerCheck.Count > 0) {
+			// An unpowered tile passes no power on, so what it queued is dropped; the chain goes on
+			// through the rest of the queue.
+			if (!gameManager.array_Node[idW, idH].GetComponent<NodeManager>().bool_Powered) {
+				gameManager.list_PowerCheck.RemoveRange (queued, gameManager.list_PowerCheck.Count - queued);
+			}
+			if (gameManager.list_PowerCheck.Count > 0) {
 				Check_Powered (gameManager.list_PowerCheck[0].GetComponent<NodeManager>().idW, gameManager.list_PowerCheck[0].GetComponent<NodeManager>().idH);
 			}
 		}

@@ -183,6 +183,12 @@ public class GameTests
 		Assert.True(Tile(1, 0).bool_Powered);
 		Assert.False(Tile(1, 0).texture_NotPowered.activeSelf);
 		Assert.False(Tile(0, 1).bool_Powered);
+		// A building on the generator, taken from the queue first, does not stop the pipe beyond.
+		Put(2, 1, 3);
+		Put(5, 3, 3);
+		Put(1, 2, 3);
+		Assert.False(Tile(1, 3).bool_Powered);
+		Assert.True(Tile(3, 3).bool_Powered);
 	}
 
 	[Fact]
@@ -202,6 +208,15 @@ public class GameTests
 			Assert.False(fed.bool_Powered);
 			Assert.True(fed.texture_NotPowered.activeSelf);
 		}
+		// Unlinked pipes leave nothing queued that would start the repower in the generator's place.
+		Put(1, 2, 2);
+		Put(5, 3, 2);
+		Put(5, 4, 2);
+		Put(5, 0, 4);
+		Put(5, 1, 4);
+		Tile(4, 2).Frog_Spawn();
+		Engine.Run(10);
+		Assert.True(Tile(3, 2).bool_Powered);
 	}
 
 	[Fact]

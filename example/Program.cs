@@ -101,17 +101,17 @@ public static class Program
 	// One typed line: a click goes only to an active object, and to a tile only while its collider is on.
 	public static void Command(string line)
 	{
-		string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-		string verb = w.Length > 0 ? w[0] : "";
-		Button_Expand menu = w.Length > 1 ? Find(w[1])?.GetComponent<Button_Expand>() : null;
-		NodeManager tile = w.Length == 3 ? Find("Node [" + w[1] + ", " + w[2] + "]")?.GetComponent<NodeManager>() : null;
-		if (verb == "wait" && w.Length == 2 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+		string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		string verb = words.Length > 0 ? words[0] : "";
+		Button_Expand menu = words.Length > 1 ? Find(words[1])?.GetComponent<Button_Expand>() : null;
+		NodeManager tile = words.Length == 3 ? Find("Node [" + words[1] + ", " + words[2] + "]")?.GetComponent<NodeManager>() : null;
+		if (verb == "wait" && words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
 			Engine.Run(seconds);
-		else if (verb == "look" && w.Length == 1)
+		else if (verb == "look" && words.Length == 1)
 			Look();
-		else if (verb == "menu" && w.Length == 2 && menu != null)
+		else if (verb == "menu" && words.Length == 2 && menu != null)
 			Click(menu.gameObject, menu.Buttons_EnableDisable);
-		else if (verb == "pick" && w.Length == 3 && menu != null && int.TryParse(w[2], out int n) && n >= 0 && n < menu.ButtonList.Length)
+		else if (verb == "pick" && words.Length == 3 && menu != null && int.TryParse(words[2], out int n) && n >= 0 && n < menu.ButtonList.Length)
 			Click(menu.ButtonList[n], menu.ButtonList[n].GetComponent<Change_BuildInt>().Swap_BuildInt);
 		else if (verb == "build" && tile != null)
 			Click(tile.gameObject, tile.Build_Here);

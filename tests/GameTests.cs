@@ -37,8 +37,8 @@ public class GameTests
 
 	void Fill(int id)
 	{
-		for (int h = 0; h < 5; h++)
-			for (int w = 0; w < 5; w++) Put(id, w, h);
+		for (int h = 0; h < gameManager.grid_Height; h++)
+			for (int w = 0; w < gameManager.grid_Width; w++) Put(id, w, h);
 	}
 
 	[Fact]
@@ -146,7 +146,7 @@ public class GameTests
 	{
 		Load();
 		string[] openings = { null, "UDLR", "UDLR", "UDLR", "UDLR", "LR", "UD", "UR", "DR", "DL", "UL", "UDLR", "UDLR", "UDLR" };
-		for (int id = 1; id < 14; id++)
+		for (int id = 1; id < openings.Length; id++)
 		{
 			NodeManager tile = Tile((id - 1) % 5, (id - 1) / 5);
 			Put(id, tile.idW, tile.idH);
@@ -244,7 +244,7 @@ public class GameTests
 	{
 		Load();
 		for (int h = 0; h < 3; h++)
-			for (int w = 0; w < 5; w++) Put(5, w, h);
+			for (int w = 0; w < gameManager.grid_Width; w++) Put(5, w, h);
 		gameManager.spawnChance = 100;
 		Engine.Run(200);
 		Assert.DoesNotContain(Tiles(), t => t.frog.activeSelf);
